@@ -433,6 +433,32 @@ public partial class ShipGrid : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Moves index one square in direction when that stays inside 0..size-1 on both axes; otherwise
+	/// returns false and leaves index as it was.
+	/// </summary>
+	private bool SafeStep(ref Vector2 index, StepDirection direction, int size){
+		Vector2 step = index;
+		switch(direction){
+		case StepDirection.UP:
+			step.y++;
+			break;
+		case StepDirection.DOWN:
+			step.y--;
+			break;
+		case StepDirection.LEFT:
+			step.x--;
+			break;
+		case StepDirection.RIGHT:
+			step.x++;
+			break;
+		}
+		if(step.x < 0 || step.x >= size || step.y < 0 || step.y >= size)
+			return false;
+		index = step;
+		return true;
+	}
+
 	enum CanPartBePlaced:int{
 		NO = 0,
 		ORIGINAL = 1,
