@@ -229,14 +229,20 @@ public partial class ShipGrid : MonoBehaviour {
 				Grid[i,j].GridSquareScript.ParentObject = this;
 				Grid[i,j].GridSquareScript.Location = Grid[i,j];
 				Grid[i,j].GridSquareScript.GridSize = GridSize;
-				//Add pod on construction
-				Grid[i, j].Part = PlayerActiveParts[0];
-				Grid[i, j].State = GridState.HASPART;
+				//Add pod on construction, at the centre where ShipAnchorPoint starts; an empty list
+				//starts an empty ship.
+				if(i == 3 && j == 3 && PlayerActiveParts.Count > 0){
+					Grid[i, j].Part = PlayerActiveParts[0];
+					Grid[i, j].CopyConnectors(PartList[0].AttachmentPoints[0]);
+					Grid[i, j].State = GridState.HASPART;
+				}
 			}
 		}
 		// Only hides squares; cells outside the level are still in Grid and are still walked by
 		// TriggerUpdate.
 		ActivateGridOfSize(HackyLevel);
+		// Marks the other squares, so where the first part fits shows at start.
+		TriggerUpdate();
 	}
 	
 	public void RecieveMouseDown(GridCell cell, int button){

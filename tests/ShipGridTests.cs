@@ -21,7 +21,7 @@ public class ShipGridTests {
 	}
 
 	[Fact]
-	public void StartLaysOutTheGridFilledWithThePod(){
+	public void StartPutsThePodAtTheCentreAndShowsWhereTheFirstPartFits(){
 		ShipGrid shipGrid = Program.BuildScene();
 		GameObject pod = shipGrid.PlayerActiveParts[0];
 		foreach(GridCell cell in shipGrid.Grid){
@@ -29,9 +29,17 @@ public class ShipGridTests {
 			Assert.Same(shipGrid, cell.GridSquareScript.ParentObject);
 			Assert.Equal(System.Math.Abs(cell.PositionX) <= 1 && System.Math.Abs(cell.PositionY) <= 1,
 				cell.GridSquareObject.activeSelf);
-			Assert.Same(pod, cell.Part);
-			Assert.Same(cell.GridSquareScript.NonPlaceableGrid, cell.GridSquareObject.GetComponent<SpriteRenderer>().sprite);
+			Assert.Same(cell.PositionX == 0 && cell.PositionY == 0 ? pod : null, cell.Part);
 		}
+		GridSquare centre = Cell(shipGrid, 0, 0).GridSquareScript;
+		Assert.Same(centre.NonPlaceableGrid, centre.GetComponent<SpriteRenderer>().sprite);
+		Assert.Equal(GridState.PLACEABLE, Cell(shipGrid, 1, 0).State);
+
+		// An empty list starts an empty ship.
+		shipGrid.PlayerActiveParts.Clear();
+		shipGrid.Start();
+		foreach(GridCell cell in shipGrid.Grid)
+			Assert.Null(cell.Part);
 	}
 
 	[Fact]
