@@ -229,8 +229,8 @@ public partial class ShipGrid : MonoBehaviour {
 				Grid[i,j].GridSquareScript.ParentObject = this;
 				Grid[i,j].GridSquareScript.Location = Grid[i,j];
 				Grid[i,j].GridSquareScript.GridSize = GridSize;
-				//Add pod on construction, at the centre where ShipAnchorPoint starts; an empty list
-				//starts an empty ship.
+				//Add pod on construction
+				//at the centre, where ShipAnchorPoint starts; an empty list starts an empty ship.
 				if(i == 3 && j == 3 && PlayerActiveParts.Count > 0){
 					Grid[i, j].Part = PlayerActiveParts[0];
 					Grid[i, j].CopyConnectors(PartList[0].AttachmentPoints[0]);
