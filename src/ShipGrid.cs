@@ -364,7 +364,7 @@ public partial class ShipGrid : MonoBehaviour {
 		if(PlayerActiveParts.Count == 0){
 			// With no parts, only the centre column (array x = 3) can be placeable.
 			for(int i = 0; i < 7; i++){
-				if(PartCheck(Grid[3,i]) != 0){
+				if(PartCheck(Grid[3,i]) != CanPartBePlaced.NO){
 					Grid[3,i].State = GridState.PLACEABLE;
 				}
 			}
@@ -400,7 +400,7 @@ public partial class ShipGrid : MonoBehaviour {
 		//handles the case where grid is null
 		if(Grid[(int)index.x, (int)index.y].Part == null){
 			//Checks if a part can be placed here.
-			if(PartCheck(Grid[(int)index.x,(int)index.y]) == 0){
+			if(PartCheck(Grid[(int)index.x,(int)index.y]) == CanPartBePlaced.NO){
 				Grid[(int)index.x,(int)index.y].State = GridState.NONPLACEABLE;
 			}
 			else
